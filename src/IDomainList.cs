@@ -23,6 +23,15 @@ namespace GenTool_CsDataServerBase
 		IDomain Find(Predicate<IDomain> del);
 
 		/// <summary>
+		/// Adds or removes a sub-domain; the owner's DomainListChanged tells of it.
+		/// </summary>
+		[ComVisible(false)]
+		void Add(IDomain domain);
+
+		[ComVisible(false)]
+		void Remove(IDomain domain);
+
+		/// <summary>
 		/// Finds a sub-domain through the ManagerType of its manager.
 		/// </summary>
 		IDomain FindByManagerType(string managerType);

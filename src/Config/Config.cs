@@ -23,6 +23,15 @@ namespace GenTool_CsDataServerBase.Config
             string myAssemblyDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             string[] dllFiles = Directory.GetFiles(myAssemblyDir, "*.dll", SearchOption.TopDirectoryOnly);
 
+            // A reflection-only assembly does not load its dependencies, which reading its
+            // attributes needs: they are taken from this folder, else by name.
+            ResolveEventHandler resolveDependency = delegate(object sender, ResolveEventArgs args)
+            {
+                string dependency = Path.Combine(myAssemblyDir, new AssemblyName(args.Name).Name + ".dll");
+                return File.Exists(dependency) ? Assembly.ReflectionOnlyLoadFrom(dependency) : Assembly.ReflectionOnlyLoad(args.Name);
+            };
+            AppDomain.CurrentDomain.ReflectionOnlyAssemblyResolve += resolveDependency;
+
             foreach (string file in dllFiles)
             {
                 try
@@ -65,6 +74,7 @@ namespace GenTool_CsDataServerBase.Config
                 {
                 }
             }
+            AppDomain.CurrentDomain.ReflectionOnlyAssemblyResolve -= resolveDependency;
 
             // Links the managers only after every file has been read, so it does not matter which
             // file comes first.

@@ -13,6 +13,24 @@ public class FallbackDomainCloner : FallbackDomainCreator, IDomainCloner
         /// </summary>
         public FallbackDomainCloner(FallbackDomainManager mgr) : base(mgr) { }
 
+        /// \brief [IDomainCloner] Accessor for the domain to clone
+        public IDomain Source
+        {
+            get
+            {
+                return mSource;
+            }
+            set
+            {
+                if (mSource != value)
+                {
+                    IDomain storeSource = mSource;
+                    mSource = value;
+                    Events.Events.OnPropertyChanged(mSourceChanged, this, storeSource);
+                }
+            }
+        }
+
         #region public-events
         public event GenTool_CsDataServerBase.Events.PropertyChanged SourceChanged
         {
@@ -22,6 +40,7 @@ public class FallbackDomainCloner : FallbackDomainCreator, IDomainCloner
         #endregion public-events
 
         #region private
+        private IDomain mSource;
         #region events
         private event PropertyChanged mSourceChanged;
         #endregion events

@@ -62,6 +62,18 @@ public class FallbackDomainManager : IDomainManager, IVersionInfo
             return null;
         }
 
+        /// \brief [IManager] Creates a domain creator
+        public IDomainCreator CreateDomainCreator()
+        {
+            return new FallbackDomainCreator(this);
+        }
+
+        /// \brief [IManager] Creates a domain cloner
+        public IDomainCloner CreateDomainCloner()
+        {
+            return new FallbackDomainCloner(this);
+        }
+
         /// \brief [IManager] Creates a domain loader
         ///  \returns IDomainLoader
         public IDomainLoader CreateDomainLoader()

@@ -143,9 +143,25 @@ namespace GenTool_CsDataServerBase.Impl
 
 		#region IDomainCreator Members
 
+		/// <summary>
+		/// Builds the new project as ProjectCreator does and gives it the source's project info and
+		/// a copy of each of its domains, loaded through the domain's own manager.
+		/// </summary>
 		public override IDomain Create()
 		{
-			throw new NotImplementedException();
+			Project project = (Project)base.Create();
+			project.ProjectName = mSourceProject.ProjectName;
+			project.ProjectVersion = mSourceProject.ProjectVersion;
+			project.ProjectAuthor = mSourceProject.ProjectAuthor;
+			project.ProjectDescription = mSourceProject.ProjectDescription;
+			foreach (IDomain domain in mSourceProject.Domains)
+			{
+				IDomainLoader loader = domain.Manager.CreateDomainLoader();
+				loader.DomainData = domain.Save();
+				loader.Parent = project;
+				loader.Create();
+			}
+			return project;
 		}
 		#endregion
 	}
@@ -212,14 +228,19 @@ namespace GenTool_CsDataServerBase.Impl
 		/// </summary>
 		public override IDomain Create()
 		{
+			IProject proj = null;
 			try
 			{
-				IProject proj = (IProject)base.Create();
+				proj = (IProject)base.Create();
 				proj.Reload();
 				return proj;
 			}
 			catch (Exception X)
 			{
+				// A project that could not be loaded does not stay on the server.
+				if (proj != null)
+					proj.Close();
+
 				// This list is always empty here, so every failure is rethrown as
 				// DataServerException carrying the original exception.
 				List<string> validationErrors = new List<string>();

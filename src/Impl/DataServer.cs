@@ -115,6 +115,11 @@ public class DataServer : IDataServer, IDomainManager, IVersionInfo, IFinalRelea
         {
             return new ProjectCreator(this);
         }
+        /// \brief [IManager] Creates a domain cloner, which copies a source project
+        public IDomainCloner CreateDomainCloner()
+        {
+            return new ProjectCloner(this);
+        }
         /// \brief [IManager] Creates a domain loader
 		///  \brief Creates a domain loader
 		///  \returns IDomainLoader
