@@ -147,24 +147,41 @@ namespace GenTool_CsDataServerBase.Tests
         }
 
         [Fact]
-        public void CloneCopiesInfoAndDomains()
+        public void CloneCopiesInfoTagsAndDomains()
         {
             string file = Path.Combine(TestData.NewDir(), "source.vdsxml");
             IProject source = TestData.Create(file);
             source.ProjectAuthor = "Bea";
             source.ProjectVersion = "3";
-            TestData.AddFallbackDomain(source, "$(ProjectDir)\\a.txt", "b.txt");
+            TestData.AddDomain(TestData.Server.FallbackDomainManager, source,
+                "<Domain type=\"Misc\"><FileReferences><File>$(ProjectDir)\\a.txt</File><File>b.txt</File></FileReferences>"
+                + "<Domains><Domain type=\"Inner\"><FileReferences><File>c.txt</File></FileReferences></Domain></Domains></Domain>");
+            source.Tags.Add("Owner", "Bea");
+            source.Tags.AddAsXml("Layout", "<Grid Rows=\"2\" />");
             source.Save();
+            source.Close();
+            source = TestData.Load(file);
             string saved = File.ReadAllText(file);
 
             string cloneFile = Path.Combine(TestData.NewDir(), "clone.vdsxml");
             IDomainCloner cloner = TestData.Server.CreateDomainCloner();
             cloner.Source = source;
             IProject clone = TestData.Make(cloner, cloneFile);
+            AssertCloned(clone, cloneFile);
             clone.Save();
             clone.Close();
             clone = TestData.Load(cloneFile);
+            AssertCloned(clone, cloneFile);
 
+            Assert.Equal(saved, File.ReadAllText(file));
+            Assert.Equal(1, source.Domains[0].Domains.Count);
+            clone.Close();
+            source.Close();
+        }
+
+        private static void AssertCloned(IProject clone, string cloneFile)
+        {
+            string value;
             Assert.Equal("source", clone.ProjectName);
             Assert.Equal("Bea", clone.ProjectAuthor);
             Assert.Equal("3", clone.ProjectVersion);
@@ -172,10 +189,12 @@ namespace GenTool_CsDataServerBase.Tests
             Assert.Equal("$(ProjectDir)\\a.txt", clone.Domains[0].Files[0].FilePath);
             Assert.Equal("b.txt", clone.Domains[0].Files[1].FilePath);
             Assert.Equal(Path.GetDirectoryName(cloneFile), Path.GetDirectoryName(clone.Domains[0].Files[0].ResolvedFilePath));
-            Assert.Equal(saved, File.ReadAllText(file));
-            Assert.Equal(1, source.Domains.Count);
-            clone.Close();
-            source.Close();
+            Assert.Equal(1, clone.Domains[0].Domains.Count);
+            Assert.Equal("c.txt", clone.Domains[0].Domains[0].Files[0].FilePath);
+            Assert.True(clone.Tags.TryGetValue("Owner", out value));
+            Assert.Equal("Bea", value);
+            Assert.True(clone.Tags.TryGetValueAsXml("Layout", out value));
+            Assert.Equal("<Grid Rows=\"2\" />", value);
         }
     }
 }

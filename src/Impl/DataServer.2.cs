@@ -145,7 +145,7 @@ namespace GenTool_CsDataServerBase.Impl
 
 		/// <summary>
 		/// Builds the new project as ProjectCreator does and gives it the source's project info and
-		/// a copy of each of its domains, loaded through the domain's own manager.
+		/// tags, and its domain tree, loaded from the source's saved domains as a project file's.
 		/// </summary>
 		public override IDomain Create()
 		{
@@ -154,13 +154,12 @@ namespace GenTool_CsDataServerBase.Impl
 			project.ProjectVersion = mSourceProject.ProjectVersion;
 			project.ProjectAuthor = mSourceProject.ProjectAuthor;
 			project.ProjectDescription = mSourceProject.ProjectDescription;
+			XmlNode projectData = XmlHelper.StringToXmlNode("<VectorConfigurationData><Domains/></VectorConfigurationData>");
 			foreach (IDomain domain in mSourceProject.Domains)
-			{
-				IDomainLoader loader = domain.Manager.CreateDomainLoader();
-				loader.DomainData = domain.Save();
-				loader.Parent = project;
-				loader.Create();
-			}
+				projectData.FirstChild.InnerXml += domain.Save();
+			((Tags)mSourceProject.Tags).Save(projectData);
+			((Tags)project.Tags).Load(projectData);
+			project.Reload(projectData.OuterXml);
 			return project;
 		}
 		#endregion
