@@ -153,9 +153,7 @@ namespace GenTool_CsDataServerBase.Tests
             IProject source = TestData.Create(file);
             source.ProjectAuthor = "Bea";
             source.ProjectVersion = "3";
-            TestData.AddDomain(TestData.Server.FallbackDomainManager, source,
-                "<Domain type=\"Misc\"><FileReferences><File>$(ProjectDir)\\a.txt</File><File>b.txt</File></FileReferences>"
-                + "<Domains><Domain type=\"Inner\"><FileReferences><File>c.txt</File></FileReferences></Domain></Domains></Domain>");
+            TestData.AddDomain(TestData.Server.FallbackDomainManager, source, Nested);
             source.Tags.Add("Owner", "Bea");
             source.Tags.AddAsXml("Layout", "<Grid Rows=\"2\" />");
             source.Save();
@@ -186,11 +184,9 @@ namespace GenTool_CsDataServerBase.Tests
             Assert.Equal("Bea", clone.ProjectAuthor);
             Assert.Equal("3", clone.ProjectVersion);
             Assert.Equal(1, clone.Domains.Count);
-            Assert.Equal("$(ProjectDir)\\a.txt", clone.Domains[0].Files[0].FilePath);
-            Assert.Equal("b.txt", clone.Domains[0].Files[1].FilePath);
-            Assert.Equal(Path.GetDirectoryName(cloneFile), Path.GetDirectoryName(clone.Domains[0].Files[0].ResolvedFilePath));
+            Assert.Equal(Path.Combine(Path.GetDirectoryName(cloneFile), "outer.txt"), clone.Domains[0].Files[0].ResolvedFilePath);
             Assert.Equal(1, clone.Domains[0].Domains.Count);
-            Assert.Equal("c.txt", clone.Domains[0].Domains[0].Files[0].FilePath);
+            Assert.Equal("inner.txt", clone.Domains[0].Domains[0].Files[0].FilePath);
             Assert.True(clone.Tags.TryGetValue("Owner", out value));
             Assert.Equal("Bea", value);
             Assert.True(clone.Tags.TryGetValueAsXml("Layout", out value));
