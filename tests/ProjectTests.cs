@@ -50,6 +50,9 @@ namespace GenTool_CsDataServerBase.Tests
             Assert.Equal(1, outer.Domains.Count);
             Assert.Equal(Path.Combine(dir, "inner.txt"), outer.Domains[0].Files[0].ResolvedFilePath);
             project.Close();
+
+            // A fallback domain with no parent is the top of its chain and writes its own data.
+            Assert.Equal(Nested, TestData.AddDomain(TestData.Server.FallbackDomainManager, null, Nested).Save());
         }
 
         [Fact]
@@ -65,8 +68,11 @@ namespace GenTool_CsDataServerBase.Tests
             xmlDoc.Save(file);
 
             int count = TestData.Server.Projects.Count;
-            DataServerException error = Assert.Throws<DataServerException>(() => TestData.Load(file));
+            IDomainLoader loader = TestData.Server.CreateDomainLoader();
+            Assert.Equal("", loader.DomainData);
+            DataServerException error = Assert.Throws<DataServerException>(() => TestData.Make(loader, file));
             Assert.Contains("persistency version 0", error.InnerException.Message);
+            Assert.Same(error.InnerException, ((System.Exception)error).InnerException);
             Assert.Equal(count, TestData.Server.Projects.Count);
         }
 
@@ -75,26 +81,36 @@ namespace GenTool_CsDataServerBase.Tests
         {
             string file = Path.Combine(TestData.NewDir(), "reload.vdsxml");
             IProject project = TestData.Create(file);
-            TestData.AddFallbackDomain(project, "first.txt");
-            TestData.AddFallbackDomain(project, "second.txt");
+            TestData.AddDomain(TestData.Server.FallbackDomainManager, project, Nested);
+            for (int i = 1; i <= 20; i++)
+            {
+                TestData.AddFallbackDomain(project, "file" + i + ".txt");
+            }
             project.Save();
             project.Close();
             project = TestData.Load(file);
-            IDomain first = project.Domains[0];
+            IDomain nested = project.Domains[0];
+            IDomain second = project.Domains[1];
             project.Tags.Add("Unsaved", "x");
 
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.Load(file);
             XmlNode domains = xmlDoc.DocumentElement["Domains"];
-            domains.RemoveChild(domains.ChildNodes[1]);
-            domains.FirstChild.SelectSingleNode("FileReferences/File").InnerText = "changed.txt";
+            domains.RemoveChild(domains.LastChild);
+            domains.ChildNodes[1].SelectSingleNode("FileReferences/File").InnerText = "changed.txt";
             xmlDoc.Save(file);
             project.Reload();
 
-            Assert.Equal(1, project.Domains.Count);
-            Assert.Same(first, project.Domains[0]);
-            Assert.Equal("changed.txt", first.Files[0].FilePath);
-            Assert.Equal(1, first.Files.Count);
+            Assert.Equal(20, project.Domains.Count);
+            Assert.Same(nested, project.Domains[0]);
+            Assert.Equal("outer.txt", Path.GetFileName(nested.Files[0].ResolvedFilePath));
+            Assert.Same(second, project.Domains[1]);
+            Assert.Equal("changed.txt", second.Files[0].FilePath);
+            Assert.Equal(1, second.Files.Count);
+            for (int i = 2; i < 20; i++)
+            {
+                Assert.Equal("file" + i + ".txt", project.Domains[i].Files[0].FilePath);
+            }
             Assert.False(project.Tags.ContainsTag("Unsaved"));
             project.Close();
         }
@@ -106,8 +122,9 @@ namespace GenTool_CsDataServerBase.Tests
             string newDir = TestData.NewDir();
             File.WriteAllText(Path.Combine(oldDir, "old_lib.txt"), "library");
             IProject project = TestData.Create(Path.Combine(oldDir, "old.vdsxml"));
+            string beside = oldDir + "_beside" + Path.DirectorySeparatorChar + "old_beside.txt";
             IDomain domain = TestData.AddFallbackDomain(project,
-                "$(ProjectDir)\\old_data.txt", "$(ProjectDir)\\old_lib.txt", "$(ProjectDir)\\shared.txt");
+                "$(ProjectDir)\\old_data.txt", "$(ProjectDir)\\old_lib.txt", "$(ProjectDir)\\shared.txt", beside);
             domain.Files[1].ReadOnly = true;
 
             project.SaveAs(Path.Combine(newDir, "new.vdsxml"));
@@ -118,6 +135,7 @@ namespace GenTool_CsDataServerBase.Tests
             Assert.Equal("$(ProjectDir)\\old_lib.txt", domain.Files[1].FilePath);
             Assert.Equal("library", File.ReadAllText(Path.Combine(newDir, "old_lib.txt")));
             Assert.Equal("$(ProjectDir)\\shared.txt", domain.Files[2].FilePath);
+            Assert.Equal(beside, domain.Files[3].FilePath);
             project.Close();
         }
 

@@ -118,9 +118,9 @@ public class FallbackDomain : IDomain, IPathResolver
 
         public FallbackDomain GetHighestFallbackDomain(FallbackDomain domain)
         {
-            // The walk upward stops at the first parent with a different ManagerType.
-            // mParentDomain must not be null.
-            if (!mParentDomain.Manager.ManagerType.Equals(mDomainManager.ManagerType))
+            // The walk upward stops at a missing parent or the first parent with a different
+            // ManagerType.
+            if (mParentDomain == null || !mParentDomain.Manager.ManagerType.Equals(mDomainManager.ManagerType))
             {
                 return this;
             }

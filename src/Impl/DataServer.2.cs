@@ -184,8 +184,8 @@ namespace GenTool_CsDataServerBase.Impl
 
 		public string DomainData
 		{
-			// Throws NullReferenceException while no domain data is held.
-			get { return mDomainData.OuterXml; }
+			// Empty while no domain data is held.
+			get { return mDomainData == null ? "" : mDomainData.OuterXml; }
 			set { throw new NotImplementedException(); }
 		}
 		#endregion
@@ -198,8 +198,10 @@ namespace GenTool_CsDataServerBase.Impl
 		/// </summary>
 		public void ValidateProjectFile(List<string> validationErrors)
 		{
-			string xsdFile = @"D:\usr\Projects\GenTool_CsDataServer\GenTool_CsDataServerBase\trunk\DataServer.xsd";
-			string xsdDomFile = @"D:\usr\Projects\GenTool_CsDataServer\GenTool_CsDataServerDomGeneral\trunk\GeneralDomain.xsd";
+			// The schemas are looked for beside this library, where the plug-ins are found too.
+			string schemaDir = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
+			string xsdFile = System.IO.Path.Combine(schemaDir, "DataServer.xsd");
+			string xsdDomFile = System.IO.Path.Combine(schemaDir, "GeneralDomain.xsd");
 
 			XmlReaderSettings settings = new XmlReaderSettings();
 			settings.ValidationType = ValidationType.Schema;
@@ -211,9 +213,11 @@ namespace GenTool_CsDataServerBase.Impl
 				valerrs += "in " + mFilePath + " , line: " + e.Exception.LineNumber + "," + e.Exception.LinePosition + ": " + e.Message + "; ";
 				validationErrors.Add(valerrs);
 			});
-			XmlReader reader = XmlReader.Create(mFilePath, settings);
-			// Reading to the end is what makes the reader validate the whole document.
-			while (reader.Read()) { }
+			using (XmlReader reader = XmlReader.Create(mFilePath, settings))
+			{
+				// Reading to the end is what makes the reader validate the whole document.
+				while (reader.Read()) { }
+			}
 			if (validationErrors.Count > 0)
 				throw new XmlValidationException(validationErrors);
 		}

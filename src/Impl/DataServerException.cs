@@ -10,9 +10,9 @@ namespace GenTool_CsDataServerBase.Impl
         /// <summary>
         /// Each constructor sets HResult from ErrorCode, so a derived class that overrides
         /// ErrorCode gets its own HRESULT. The constructors keep their own message and inner
-        /// exception and do not pass them to the base class.
+        /// exception and also pass them to the base class, which serializes them.
         /// </summary>
-        public DataServerException()
+        public DataServerException() : base("")
         {
             // We dont want HRESULT based exception handling returning E_FAIL
             // Use the exception's HRESULT field which can be set in deriving classes
@@ -20,7 +20,7 @@ namespace GenTool_CsDataServerBase.Impl
             this.mMessage = "";
             this.mInnerException = null;
         }
-          public DataServerException(string message)
+          public DataServerException(string message) : base(message)
         {
              // We dont want HRESULT based exception handling returning
             // E_FAIL Use the exception's HRESULT field which can be set
@@ -30,19 +30,19 @@ namespace GenTool_CsDataServerBase.Impl
             this.mInnerException = null;
         }
         /// <summary>
-        /// Serialization constructor: it reads nothing from info, so a deserialized instance has an
-        /// empty message and no inner exception.
+        /// Serialization constructor: it takes the message and inner exception back from the base
+        /// class.
         /// </summary>
-        public DataServerException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+        public DataServerException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
         {
             // We dont want HRESULT based exception handling returning
             // E_FAIL Use the exception's HRESULT field which can be set
             // in deriving classes
             HResult = Hresult.Create(ErrorCode);
-            this.mMessage = "";
-            this.mInnerException = null;
+            this.mMessage = info.GetString("Message");
+            this.mInnerException = base.InnerException;
         }
-         public DataServerException(string message, System.Exception innerException)
+         public DataServerException(string message, System.Exception innerException) : base(message, innerException)
         {
            // We dont want HRESULT based exception handling returning E_FAIL
             // Use the exception's HRESULT field which can be set in deriving classes
@@ -65,8 +65,8 @@ namespace GenTool_CsDataServerBase.Impl
             get { return mMessage; }
         }
         /// <summary>
-        /// This hides Exception.InnerException rather than overriding it. Code that reads the base
-        /// property sees null.
+        /// This hides Exception.InnerException rather than overriding it. Both give the same
+        /// exception.
         /// </summary>
         public Exception InnerException
         {

@@ -13,6 +13,7 @@ public class DataServerManager : IDataServerManager
         /// Static, so all DataServerManager instances share one DataServer.
         /// </summary>
         private static IDataServer mDS;
+        private static readonly object sLock = new object();
         #endregion private members
 
         /// \brief Singleton
@@ -28,13 +29,16 @@ public class DataServerManager : IDataServerManager
         {
             get
             {
-                // Lazy creation with no lock: two threads reaching this at the same time can each
-                // build a DataServer. Only the one stored last is kept.
-                if (mDS == null)
+                // Lazy creation under a lock, so two threads reaching this at the same time get
+                // the same DataServer.
+                lock (sLock)
                 {
-                    mDS = new DataServer();
+                    if (mDS == null)
+                    {
+                        mDS = new DataServer();
+                    }
+                    return mDS;
                 }
-                return mDS;
             }
         }
     }

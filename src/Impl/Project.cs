@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using GenTool_CsDataServerBase;
 using GenTool_CsDataServerBase.Events;
 using GenTool_CsDataServerBase.Util;
@@ -695,6 +696,8 @@ namespace GenTool_CsDataServerBase.Impl
 
             ISubDomainLoader lastParent = null;
             uint currentDomainOfParentNumber = 0;
+            // The position reached under each parent, so returning to a parent goes on from there.
+            Dictionary<ISubDomainLoader, uint> domainOfParentNumbers = new Dictionary<ISubDomainLoader, uint>();
 
             // The project loader has no parent and is skipped; its Domain is the project itself.
             foreach (ISubDomainLoader newDomain in newSubDomains)
@@ -710,8 +713,12 @@ namespace GenTool_CsDataServerBase.Impl
                         //and the nubmer of processed domains
                         if (lastParent != newDomain.Parent)
                         {
+                            if (lastParent != null)
+                            {
+                                domainOfParentNumbers[lastParent] = currentDomainOfParentNumber;
+                            }
                             lastParent = newDomain.Parent;
-                            currentDomainOfParentNumber = 0;
+                            domainOfParentNumbers.TryGetValue(lastParent, out currentDomainOfParentNumber);
                         }
                         // i counts only the existing domains of the same manager type, so i is the
                         // position among those, starting at 0.
@@ -801,8 +808,8 @@ namespace GenTool_CsDataServerBase.Impl
             ProjectSubDomainLoader projectSubDomainLoader = new ProjectSubDomainLoader(this);
             subDomains.Add(projectSubDomainLoader);
             LoadSubDomains(projectSubDomainLoader, domainData, subDomains);
-            subDomains.Sort(new SubDomainComparer());
-            return subDomains;
+            // OrderBy is stable, so loaders that compare equal keep their order in the data.
+            return subDomains.OrderBy(subDomain => subDomain, new SubDomainComparer()).ToList();
         }
 
         /// <summary>
@@ -1024,7 +1031,7 @@ namespace GenTool_CsDataServerBase.Impl
                     FileInfo oldAbsInfo = new FileInfo(file.ResolvedFilePath);
                     string oldAbsDir = oldAbsInfo.DirectoryName;
 
-                    if (oldAbsDir.StartsWith(oldProjectDir) /*maybe it think about the case where in another file system! --> StartsWith not sufficient*/)
+                    if (oldAbsDir == oldProjectDir || oldAbsDir.StartsWith(oldProjectDir + Path.DirectorySeparatorChar))
                     {
                         string oldAbsFileName = oldAbsInfo.Name;
 

@@ -72,9 +72,9 @@ namespace Vector.Util
                 if (assmbName.Name.Equals(a.GetName().Name, StringComparison.InvariantCultureIgnoreCase))
                 {
                     // An assembly already loaded counts only if its version is equal, or newer
-                    // when mAllowNewer is set. This stops a second copy of the same assembly being
-                    // loaded.
-                    if (a.GetName().Version.CompareTo(assmbName.Version) == 0 ||
+                    // when mAllowNewer is set; a request without a version takes any. This stops
+                    // a second copy of the same assembly being loaded.
+                    if (assmbName.Version == null || a.GetName().Version.CompareTo(assmbName.Version) == 0 ||
                          (mAllowNewer && a.GetName().Version.CompareTo(assmbName.Version) > 0))
                         return a;
                 }
@@ -82,10 +82,10 @@ namespace Vector.Util
 
             if (assmbName.Name.Equals(mAssemblyName, StringComparison.InvariantCultureIgnoreCase))
             {
-                // Reading Assembly loads the file at this point. If the file is missing, that
-                // throws from inside the resolve event.
-                if (Assembly.GetName().Version.CompareTo(assmbName.Version) == 0 ||
-                     (mAllowNewer && Assembly.GetName().Version.CompareTo(assmbName.Version) > 0))
+                // Reading Assembly loads the file at this point. If the file is missing, it is null
+                // and the request is left to the other handlers.
+                if (Assembly != null && (assmbName.Version == null || Assembly.GetName().Version.CompareTo(assmbName.Version) == 0 ||
+                     (mAllowNewer && Assembly.GetName().Version.CompareTo(assmbName.Version) > 0)))
                     return Assembly;
             }
 
@@ -103,7 +103,10 @@ namespace Vector.Util
                     // search directory.
                     string assemblyToLoad = Path.Combine(mSearchDirectory, mAssemblyName + mFileNameExtension);
 
-                    mAssembly = Assembly.LoadFrom(assemblyToLoad);
+                    if (File.Exists(assemblyToLoad))
+                    {
+                        mAssembly = Assembly.LoadFrom(assemblyToLoad);
+                    }
                 }
                 return mAssembly;
             }
