@@ -47,12 +47,11 @@ namespace GenTool_CsDataServerBase.Config
                         IList<CustomAttributeData> attributes = CustomAttributeData.GetCustomAttributes(loadedAssembly);
                         foreach (CustomAttributeData attribute in attributes)
                         {
-                            Type constructor = attribute.Constructor.DeclaringType;
-                            if (domainAttributeType.FullName.Equals(constructor.FullName))
+                            Type attributeType = attribute.Constructor.DeclaringType;
+                            if (domainAttributeType.FullName.Equals(attributeType.FullName))
                             {
                                 IList<CustomAttributeTypedArgument> values = attribute.ConstructorArguments;
-                                CustomAttributeTypedArgument type = values[0];
-                                Type customType = (Type)type.Value;
+                                Type customType = (Type)values[0].Value;
                                 DomainAttribute domainAttributeInstance;
                                 if (values.Count > 1)
                                 {
