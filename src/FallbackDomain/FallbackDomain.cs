@@ -94,11 +94,10 @@ public class FallbackDomain : IDomain, IPathResolver
         {
             if (!mFileReferenceList.Contains(fr))
             {
-                IFileReferenceList storeList = mFileReferenceList;
                 mFileReferenceList.Add((GenTool_CsDataServerBase.Impl.FileReference)fr);
-                // Unlike the other list events, this passes the list itself as the object. It is
-                // the same reference as the changed list, not a copy taken before the change.
-                Events.Events.OnListPropertyChanged(mFileReferenceListChanged, this, storeList, ChangeType.added);
+                // Unlike the other list events, this passes the list itself as the object, as it
+                // is after the change.
+                Events.Events.OnListPropertyChanged(mFileReferenceListChanged, this, mFileReferenceList, ChangeType.added);
             }
         }
 

@@ -25,10 +25,10 @@ public class FallbackDomainCreator : IDomainCreator
             {
                 if (mParentDomain != value)
                 {
-                    IDomain storeListener = mParentDomain;
+                    IDomain storeParent = mParentDomain;
                     mParentDomain = value;
                     // Passes the old parent so handlers can detach from it.
-                    Events.Events.OnPropertyChanged(mPropertyChanged, this, storeListener);
+                    Events.Events.OnPropertyChanged(mParentChanged, this, storeParent);
                 }
             }
         }
@@ -44,8 +44,8 @@ public class FallbackDomainCreator : IDomainCreator
         #region public-events
         public event GenTool_CsDataServerBase.Events.PropertyChanged ParentChanged
         {
-            add { lock (this) { mPropertyChanged += value; } }
-            remove { lock (this) { mPropertyChanged -= value; } }
+            add { lock (this) { mParentChanged += value; } }
+            remove { lock (this) { mParentChanged -= value; } }
         }
         #endregion public-events
 
@@ -53,7 +53,7 @@ public class FallbackDomainCreator : IDomainCreator
         private FallbackDomainManager mDomainManager;
         private IDomain mParentDomain;
         #region events
-        private event PropertyChanged mPropertyChanged;
+        private event PropertyChanged mParentChanged;
         #endregion events
         #endregion private
     }

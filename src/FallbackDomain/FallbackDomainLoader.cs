@@ -40,7 +40,7 @@ public class FallbackDomainLoader : FallbackDomainCreator, IDomainLoader
         ///          The created domain.
         public new IDomain Create()
         {
-            FallbackDomain retDomain = (FallbackDomain)base.Create();
+            IDomain retDomain = base.Create();
 
             // Reload parses the stored string as XML. The initial empty string has to be replaced
             // with valid XML first.
