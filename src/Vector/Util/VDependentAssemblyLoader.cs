@@ -26,8 +26,7 @@ namespace Vector.Util
         internal static void AddDependentAssembly(string assemblyName, bool allowNewer, string searchDirectory, string fileNameExtension)
         {
             VDependentAssemblyLoader loader = new VDependentAssemblyLoader(assemblyName, allowNewer, searchDirectory, fileNameExtension);
-            AppDomain currentDomain = AppDomain.CurrentDomain;    
-            currentDomain.AssemblyResolve += new ResolveEventHandler(loader.Resolve);
+            AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(loader.Resolve);
         }
 
         private VDependentAssemblyLoader(string assemblyName, bool allowNewer, string searchDirectory, string fileNameExtension)
@@ -66,8 +65,8 @@ namespace Vector.Util
 
             AssemblyName assmbName = new AssemblyName(args.Name);
 
-            Assembly[] arrReferencedAssmbNames = AppDomain.CurrentDomain.GetAssemblies();
-            foreach (Assembly a in arrReferencedAssmbNames)
+            Assembly[] loadedAssemblies = AppDomain.CurrentDomain.GetAssemblies();
+            foreach (Assembly a in loadedAssemblies)
             {
                 if (assmbName.Name.Equals(a.GetName().Name, StringComparison.InvariantCultureIgnoreCase))
                 {
