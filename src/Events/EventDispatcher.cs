@@ -22,8 +22,7 @@ public class EventDispatcher : MarshalByRefObject
 
         public void ListPropertyChangedReceived(Object sender, object oldValue, ChangeType change)
         {
-            // The multicast delegate is copied into a local before it is called, so a handler
-            // removed in between is not called on null.
+            // Forwards to the handlers given to Create, if any.
             if (ListPropertyChangedEvent != null)
             {
                 ListPropertyChangedEvent(sender, oldValue, change);

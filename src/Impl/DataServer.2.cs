@@ -209,9 +209,7 @@ namespace GenTool_CsDataServerBase.Impl
 			settings.Schemas.Add(null, xsdDomFile);
 			settings.ValidationEventHandler += new System.Xml.Schema.ValidationEventHandler(delegate(object sender, System.Xml.Schema.ValidationEventArgs e)
 			{
-				string valerrs = "";
-				valerrs += "in " + mFilePath + " , line: " + e.Exception.LineNumber + "," + e.Exception.LinePosition + ": " + e.Message + "; ";
-				validationErrors.Add(valerrs);
+				validationErrors.Add("in " + mFilePath + " , line: " + e.Exception.LineNumber + "," + e.Exception.LinePosition + ": " + e.Message + "; ");
 			});
 			using (XmlReader reader = XmlReader.Create(mFilePath, settings))
 			{

@@ -589,7 +589,7 @@ namespace GenTool_CsDataServerBase.Impl
             {
                 // Searches backwards from just before "\..\" for the start of the preceding
                 // directory name.
-                int indexOfSubDirStart = path.LastIndexOf('\\', indexOfJumpBackPos - 1, (int)indexOfJumpBackPos);
+                int indexOfSubDirStart = path.LastIndexOf('\\', indexOfJumpBackPos - 1, indexOfJumpBackPos);
                 if (indexOfSubDirStart < 0)
                 {
                     break;
